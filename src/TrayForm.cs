@@ -178,7 +178,7 @@ namespace GetUpdate
 
             if (nTimeOut < 10)
             {
-                FormPrompt fp = new FormPrompt();
+                GetFreeLicense fp = new GetFreeLicense();
                 fp.Show();
                 return;
             }
