@@ -215,6 +215,7 @@ namespace GetUpdate
 
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            notifyIcon1.Visible = false;// Mono does not dispose the icon of the hidden form on exit
             Application.Exit();
         }
     

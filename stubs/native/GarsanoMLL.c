@@ -26,8 +26,16 @@ int IsGorVirtualDeviceExist(void)
 /* Reads the header of a .cef module; returns 1 when it has one. */
 static int read_cef_header(const char *file, int *id, int *ver, char fmdf[33])
 {
-    FILE *f = fopen(file, "r");
+    char path[4096];
+    char *p;
+    FILE *f;
     int n;
+    /* The program hands on Windows paths; a backslash is a folder separator here too. */
+    snprintf(path, sizeof path, "%s", file);
+    for (p = path; *p; p++)
+        if (*p == '\\')
+            *p = '/';
+    f = fopen(path, "r");
     if (f == NULL)
         return 0;
     n = fscanf(f, "CEF %d %d %32[0-9A-Fa-f]", id, ver, fmdf);
