@@ -1,9 +1,16 @@
 #!/usr/bin/env bash
-# Starts GetUpdate.exe (with no argument: the tray) in the environment it needs under Mono.
-# Build it first with `dotnet build src`.
+# Starts GetUpdate.exe (with no argument: the tray) in the environment it needs under Mono, with
+# the vendor-server stand-in on port 8089 as its http proxy and the browser stand-in on its PATH.
+# Build first: dotnet build src && dotnet build stubs/server
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 export MONO_IOMAP=all
 export GARSANO_STATE=${GARSANO_STATE:-/tmp/garsano}
+export http_proxy=http://127.0.0.1:8089 no_proxy=
+export PATH="$here/stubs/browser:$PATH"
+mono "$here/stubs/server/bin/Debug/net48/VendorServer.exe" 8089 "$here/stubs/server/data" > "${TMPDIR:-/tmp}/VendorServer.log" 2>&1 &
+server=$!
+trap 'kill $server 2>/dev/null' EXIT
+sleep 1
 cd "$here/src/bin/Debug/net48"
-exec mono GetUpdate.exe "$@"
+mono GetUpdate.exe "$@"

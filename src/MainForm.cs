@@ -216,6 +216,7 @@ namespace GetUpdate
                 Stream responseStream = httpWebResponse.GetResponseStream();
                 StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8);
                 result = HttpUtility.UrlDecode(streamReader.ReadToEnd());
+                httpWebResponse.Close();
             }
             catch (Exception ex)
             {

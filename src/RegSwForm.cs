@@ -460,6 +460,7 @@ namespace GetUpdate
 				 Stream s = WebResp.GetResponseStream();
 				 StreamReader sr = new StreamReader(s, System.Text.Encoding.UTF8);
 				strResult = HttpUtility.UrlDecode(sr.ReadToEnd());
+				WebResp.Close();
 			}
 			catch(Exception)
 			{

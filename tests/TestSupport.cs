@@ -41,6 +41,18 @@ namespace GetUpdate.Tests
             timer.Start();
         }
 
+        /// <summary>Pumps this thread's messages until done() holds or 20 s have passed.</summary>
+        public static bool WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return done();
+        }
+
         /// <summary>The native stand-ins keep their state in $GARSANO_STATE; each test gets a new folder.</summary>
         public static string NewStateDir()
         {

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace GetUpdate.Tests
+{
+    /// <summary>Jobs that reach the vendor-server stand-in that run-tests.sh starts.</summary>
+    public class ServerJobTests
+    {
+        static readonly string Effects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GarsaNo/WebCam/Effects");
+        static readonly string ServerData = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/server/data");
+
+        static string Download(MainForm form, string id)
+        {
+            ToolStripLabel label = UI.Get<ToolStripLabel>(form, "toolStripLabel1");
+            label.Text = "";
+            Queue<string> queue = UI.Get<Queue<string>>(form, "effIdList");
+            lock (queue) queue.Enqueue(id);
+            UI.WaitFor(() => label.Text == LangLocalize.Str2Local("DbClickToDownLoad") || label.Text == LangLocalize.Str2Local("GetEffectFail"));
+            return label.Text;
+        }
+
+        [Fact]
+        public void GetUpdateThreadDownloadsEachFileOfAnEffect()
+        {
+            if (Directory.Exists(Effects)) Directory.Delete(Effects, true);
+            MainForm form = new MainForm();
+            form.Show();
+            try
+            {
+                Assert.Equal(LangLocalize.Str2Local("DbClickToDownLoad"), Download(form, "1002"));
+                foreach (string file in new[] { "Frame.cef", "Textures/border.pgm" })
+                {
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(ServerData, "effects/1002/" + file)), File.ReadAllBytes(Path.Combine(Effects, "1002/" + file)));
+                }
+
+                Assert.Equal(LangLocalize.Str2Local("GetEffectFail"), Download(form, "NoSuchEffect"));
+
+                // The server names the files of ".." as "..\ShowNews.txt" and so on: outside the folder.
+                Assert.Equal(LangLocalize.Str2Local("GetEffectFail"), Download(form, ".."));
+                Assert.False(File.Exists(Path.Combine(Effects, "../ShowNews.txt")));
+            }
+            finally
+            {
+                form.Close();
+                Directory.Delete(Effects, true);
+            }
+        }
+
+        [Fact]
+        public void LicenceServerRefusesAndNoLicenceIsStored()
+        {
+            string state = UI.NewStateDir();
+            Assert.False(RegSwForm.GetLicenseXMLRequest(RegSwForm.CreateGetLicenseRequestXml()));
+            Assert.Empty(Directory.GetFiles(state, "license-*"));
+        }
+    }
+}
