@@ -5,10 +5,15 @@ set -eu
 cd "$(dirname "$0")"
 dotnet build tests -nologo -v q
 dotnet build stubs/server -nologo -v q
-mono stubs/server/bin/Debug/net48/VendorServer.exe 8089 stubs/server/data > /tmp/VendorServer.log 2>&1 &
+dotnet build stubs/webkit -nologo -v q
+# The server works on a copy of its data, whose ShowNews value the tests change.
+export VENDOR_DATA=$(mktemp -d)
+cp -r stubs/server/data/. "$VENDOR_DATA"
+mono stubs/server/bin/Debug/net48/VendorServer.exe 8089 "$VENDOR_DATA" > /tmp/VendorServer.log 2>&1 &
 server=$!
-trap 'kill $server 2>/dev/null' EXIT
+trap 'kill $server 2>/dev/null; rm -rf "$VENDOR_DATA"' EXIT
 sleep 1
+kill -0 $server || { cat /tmp/VendorServer.log; echo "The vendor-server stand-in did not start (is port 8089 taken?)"; exit 1; }
 cd tests/bin/Debug/net48
-export http_proxy=http://127.0.0.1:8089 no_proxy=
-MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe GetUpdate.Tests.dll -noappdomain
+export http_proxy=http://127.0.0.1:8089 no_proxy= MONO_IOMAP=all MONO_BROWSER_ENGINE=webkit MONO_PATH="$PWD/../../../../stubs/webkit/bin/Debug/net48"
+xvfb-run -a -s "-screen 0 1280x1024x24" mono xunit.console.exe GetUpdate.Tests.dll -noappdomain ${XUNIT_ARGS:-}

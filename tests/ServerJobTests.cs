@@ -10,7 +10,7 @@ namespace GetUpdate.Tests
     public class ServerJobTests
     {
         static readonly string Effects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GarsaNo/WebCam/Effects");
-        static readonly string ServerData = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/server/data");
+        internal static readonly string ServerData = Environment.GetEnvironmentVariable("VENDOR_DATA");
 
         static string Download(MainForm form, string id)
         {
@@ -28,6 +28,7 @@ namespace GetUpdate.Tests
             if (Directory.Exists(Effects)) Directory.Delete(Effects, true);
             MainForm form = new MainForm();
             form.Show();
+            UI.Get<WebBrowser>(form, "webBrowser1").Stop(); // the effects page plays no part here
             try
             {
                 Assert.Equal(LangLocalize.Str2Local("DbClickToDownLoad"), Download(form, "1002"));

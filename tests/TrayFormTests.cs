@@ -17,6 +17,7 @@ namespace GetUpdate.Tests
             using (TrayForm tray = new TrayForm())
             {
                 tray.Show();
+                UI.Get<WebBrowser>(tray, "webBrowser1").Stop(); // the news strip has tests of its own
                 Application.DoEvents();
                 Assert.Equal("Exit", UI.Get<ToolStripMenuItem>(tray, "exitToolStripMenuItem").Text);
                 Assert.Equal("Webcam device", UI.Get<ToolStripMenuItem>(tray, "physicalWebcamToolStripMenuItem").Text);
