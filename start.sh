@@ -13,4 +13,7 @@ server=$!
 trap 'kill $server 2>/dev/null' EXIT
 sleep 1
 cd "$here/src/bin/Debug/net48"
-mono GetUpdate.exe "$@"
+mono GetUpdate.exe "$@" || status=$?
+# The windows it starts (-R, -ABOUT, -SET, -UR) use the server too: it stops after the last of them.
+while pgrep -f "$PWD/GetUpdate.exe" > /dev/null; do sleep 1; done
+exit ${status:-0}
