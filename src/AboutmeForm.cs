@@ -153,7 +153,7 @@ namespace GetUpdate
 		}
 		private void toolStrip1_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
 		{
-			Close();
+			BeginInvoke(new MethodInvoker(Close));
 		}
 		private void label1_Click(object sender, EventArgs e)
 		{

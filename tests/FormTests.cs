@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -16,6 +18,25 @@ namespace GetUpdate.Tests
                 about.Show();
                 Assert.Equal("ExampleSoft Webcam Software V1.0.0 Unregistered", UI.Get<ToolStripLabel>(about, "toolStripLabel1").Text);
             }
+        }
+
+        [Fact]
+        public void RegisterNowRunsItsClickThenClosesTheBox()
+        {
+            AboutmeForm about = new AboutmeForm();
+            about.Show();
+            ToolStrip strip = UI.Get<ToolStrip>(about, "toolStrip1");
+            ToolStripItem register = UI.Get<ToolStripButton>(about, "toolStripButtonReg");
+            bool clicked = false;
+            register.Click += (s, e) => clicked = true; // after the handler that starts -R
+            Rectangle bounds = register.Bounds;
+            MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2, 0);
+            foreach (string step in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(ToolStrip).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(strip, new object[] { mouse });
+            }
+            Assert.True(UI.WaitFor(() => about.IsDisposed));
+            Assert.True(clicked);
         }
 
         [Fact]
