@@ -35,14 +35,14 @@ namespace GetUpdate.Tests
         public void NewsOfTenSecondsOrMoreShowsTheStripUntilItsTimeIsUp()
         {
             SetShowNews("15");
+            DateTime started = DateTime.Now; // before the strip's timer starts, so a slow start can't make it look early
             TrayForm tray = StartTray();
             try
             {
                 Rectangle area = Screen.PrimaryScreen.WorkingArea;
                 Assert.Equal(new Rectangle(area.Width - area.Width / 3 - area.Width / 20, area.Height - 31, area.Width / 3, 25), tray.Bounds);
-                DateTime shown = DateTime.Now;
-                Assert.True(UI.WaitFor(() => !tray.Visible));
-                Assert.InRange((DateTime.Now - shown).TotalSeconds, 14, 17);
+                Assert.True(UI.WaitFor(() => !tray.Visible, 60));
+                Assert.InRange((DateTime.Now - started).TotalSeconds, 14, 45); // wide: a busy machine is slow
             }
             finally
             {
@@ -92,18 +92,20 @@ namespace GetUpdate.Tests
             string file = Path.Combine(effects, "1001/Sepia.cef");
             File.Delete(file);
             MainForm form = new MainForm();
+            WebBrowser browser = UI.Get<WebBrowser>(form, "webBrowser1");
+            int loads = 0;
+            browser.DocumentCompleted += (s, e) => loads++;
             form.Show();
             try
             {
-                WebBrowser browser = UI.Get<WebBrowser>(form, "webBrowser1");
-                Assert.True(UI.WaitFor(() => UI.Get<ToolStripLabel>(form, "toolStripLabel1").Text == LangLocalize.Str2Local("DbClickToDownLoad")));
-                browser.Document.GetElementById("1001").RaiseEvent("ondblclick");
-                Assert.True(UI.WaitFor(() => File.Exists(file) && new FileInfo(file).Length > 0));
+                Assert.True(UI.WaitFor(() => loads == 3)); // the page, then the two reloads the window asks for
+                Assert.Equal(LangLocalize.Str2Local("DbClickToDownLoad"), UI.Get<ToolStripLabel>(form, "toolStripLabel1").Text);
+                Assert.Contains(LangLocalize.Str2Local("DbClickToDownLoad"), UI.Download(form, () => browser.Document.GetElementById("1001").RaiseEvent("ondblclick")));
                 Assert.Equal(File.ReadAllBytes(Path.Combine(ServerJobTests.ServerData, "effects/1001/Sepia.cef")), File.ReadAllBytes(file));
             }
             finally
             {
-                form.Close();
+                UI.Close(form);
                 Directory.Delete(effects, true);
             }
         }

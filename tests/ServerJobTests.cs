@@ -12,14 +12,10 @@ namespace GetUpdate.Tests
         static readonly string Effects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GarsaNo/WebCam/Effects");
         internal static readonly string ServerData = Environment.GetEnvironmentVariable("VENDOR_DATA");
 
-        static string Download(MainForm form, string id)
+        static List<string> Download(MainForm form, string id)
         {
-            ToolStripLabel label = UI.Get<ToolStripLabel>(form, "toolStripLabel1");
-            label.Text = "";
             Queue<string> queue = UI.Get<Queue<string>>(form, "effIdList");
-            lock (queue) queue.Enqueue(id);
-            UI.WaitFor(() => label.Text == LangLocalize.Str2Local("DbClickToDownLoad") || label.Text == LangLocalize.Str2Local("GetEffectFail"));
-            return label.Text;
+            return UI.Download(form, () => { lock (queue) queue.Enqueue(id); });
         }
 
         [Fact]
@@ -31,21 +27,21 @@ namespace GetUpdate.Tests
             UI.Get<WebBrowser>(form, "webBrowser1").Stop(); // the effects page plays no part here
             try
             {
-                Assert.Equal(LangLocalize.Str2Local("DbClickToDownLoad"), Download(form, "1002"));
+                Assert.Contains(LangLocalize.Str2Local("DbClickToDownLoad"), Download(form, "1002"));
                 foreach (string file in new[] { "Frame.cef", "Textures/border.pgm" })
                 {
                     Assert.Equal(File.ReadAllBytes(Path.Combine(ServerData, "effects/1002/" + file)), File.ReadAllBytes(Path.Combine(Effects, "1002/" + file)));
                 }
 
-                Assert.Equal(LangLocalize.Str2Local("GetEffectFail"), Download(form, "NoSuchEffect"));
+                Assert.Contains(LangLocalize.Str2Local("GetEffectFail"), Download(form, "NoSuchEffect"));
 
                 // The server names the files of ".." as "..\ShowNews.txt" and so on: outside the folder.
-                Assert.Equal(LangLocalize.Str2Local("GetEffectFail"), Download(form, ".."));
+                Assert.Contains(LangLocalize.Str2Local("GetEffectFail"), Download(form, ".."));
                 Assert.False(File.Exists(Path.Combine(Effects, "../ShowNews.txt")));
             }
             finally
             {
-                form.Close();
+                UI.Close(form);
                 Directory.Delete(Effects, true);
             }
         }
