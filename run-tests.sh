@@ -16,6 +16,6 @@ sleep 1
 kill -0 $server || { cat /tmp/VendorServer.log; echo "The vendor-server stand-in did not start (is port 8089 taken?)"; exit 1; }
 cd tests/bin/Debug/net48
 export http_proxy=http://127.0.0.1:8089 no_proxy= MONO_IOMAP=all MONO_BROWSER_ENGINE=webkit MONO_PATH="$PWD/../../../../stubs/webkit/bin/Debug/net48"
-# A run that does not end in 5 minutes (the suite takes about 1) fails: mono prints its threads' stacks
+# A run that does not end in 5 minutes (the suite takes under 1) fails: mono prints its threads' stacks
 # on SIGQUIT, then is killed.
 xvfb-run -a -s "-screen 0 1280x1024x24" timeout -s QUIT -k 10 300 mono xunit.console.exe GetUpdate.Tests.dll -noappdomain ${XUNIT_ARGS:-}
