@@ -28,6 +28,7 @@ namespace GetUpdate
         private ToolStripLabel toolStripLabel1;
         private ToolStripButton toolStripButton2;
         private bool bBusy;
+        private bool bDownloadFail;
         private int nTotalFile;
         private int nCurFile;
 
@@ -279,7 +280,14 @@ namespace GetUpdate
                         {
                             Thread.Sleep(30);
                         }
+                        if (bDownloadFail)
+                        {
+                            File.Delete(strPath);
+                            ControlLble(0, 100, 0, LangLocalize.Str2Local("GetEffectFail"));
+                            break;
+                        }
                     }
+                    wsStream.Dispose();
 
                     
                 }
@@ -304,8 +312,9 @@ namespace GetUpdate
 
         private void wsStream_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            bDownloadFail = (e.Error != null);
             bBusy = false;
-            if (nCurFile == nTotalFile)
+            if (e.Error == null && nCurFile == nTotalFile)
             {
                 ControlLble(0, 100, 0, LangLocalize.Str2Local("DbClickToDownLoad"));
             }

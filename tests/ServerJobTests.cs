@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -11,6 +12,9 @@ namespace GetUpdate.Tests
     {
         static readonly string Effects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GarsaNo/WebCam/Effects");
         internal static readonly string ServerData = Environment.GetEnvironmentVariable("VENDOR_DATA");
+
+        [DllImport("libc")]
+        static extern int symlink(string target, string linkPath);
 
         static List<string> Download(MainForm form, string id)
         {
@@ -38,10 +42,19 @@ namespace GetUpdate.Tests
                 // The server names the files of ".." as "..\ShowNews.txt" and so on: outside the folder.
                 Assert.Contains(LangLocalize.Str2Local("GetEffectFail"), Download(form, ".."));
                 Assert.False(File.Exists(Path.Combine(Effects, "../ShowNews.txt")));
+
+                // A file that the server can't send (a broken link in its data): the download fails and leaves no file.
+                Directory.CreateDirectory(Path.Combine(ServerData, "effects/1003"));
+                Assert.Equal(0, symlink("gone", Path.Combine(ServerData, "effects/1003/Broken.cef")));
+                List<string> shown = Download(form, "1003");
+                Assert.Contains(LangLocalize.Str2Local("GetEffectFail"), shown);
+                Assert.DoesNotContain(LangLocalize.Str2Local("DbClickToDownLoad"), shown);
+                Assert.False(File.Exists(Path.Combine(Effects, "1003/Broken.cef")));
             }
             finally
             {
                 UI.Close(form);
+                if (Directory.Exists(Path.Combine(ServerData, "effects/1003"))) Directory.Delete(Path.Combine(ServerData, "effects/1003"), true);
                 Directory.Delete(Effects, true);
             }
         }
