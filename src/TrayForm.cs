@@ -270,6 +270,8 @@ namespace GetUpdate
                     {
                         strURL = "http://news.vendor-a.example/Scroll-TOP-NEWS.aspx";
                     }
+                    webBrowser1.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(webBrowser1_adsuccess);
+                    webBrowser1.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(webBrowser1_adsuccess222);
                     webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_adsuccess222);
                     webBrowser1.Navigate(strURL);
                     return;
