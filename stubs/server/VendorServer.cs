@@ -165,7 +165,14 @@ namespace VendorServer
         {
             context.Response.ContentType = contentType;
             context.Response.ContentLength64 = bytes.Length;
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            try
+            {
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            }
+            catch (IOException) // the client went away before the whole answer was sent, e.g. a download cancelled
+            {
+                context.Response.Abort();
+            }
         }
     }
 }
