@@ -29,6 +29,7 @@ namespace GetUpdate
         private ToolStripButton toolStripButton2;
         private bool bBusy;
         private bool bDownloadFail;
+        private WebClient wsStream;
         private int nTotalFile;
         private int nCurFile;
 
@@ -262,7 +263,7 @@ namespace GetUpdate
                     }
 
                     nCurFile = 0;
-                    WebClient wsStream = new WebClient();
+                    wsStream = new WebClient();
                     wsStream.DownloadProgressChanged += new DownloadProgressChangedEventHandler(wsStream_DownloadProgressChanged);
                     wsStream.DownloadFileCompleted += new AsyncCompletedEventHandler(wsStream_DownloadFileCompleted);
 
@@ -275,14 +276,13 @@ namespace GetUpdate
                         nCurFile++;
 
                         bBusy = true;
-                        wsStream.DownloadFileAsync(new Uri(sourceFilePath), strPath);
+                        wsStream.DownloadFileAsync(new Uri(sourceFilePath), strPath, strPath);
                         while (bBusy)
                         {
                             Thread.Sleep(30);
                         }
                         if (bDownloadFail)
                         {
-                            File.Delete(strPath);
                             ControlLble(0, 100, 0, LangLocalize.Str2Local("GetEffectFail"));
                             break;
                         }
@@ -290,6 +290,9 @@ namespace GetUpdate
                     wsStream.Dispose();
 
                     
+                }
+                catch (ThreadAbortException)
+                {
                 }
                 catch(System.Exception ex)
                 {
@@ -313,6 +316,10 @@ namespace GetUpdate
         private void wsStream_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             bDownloadFail = (e.Error != null);
+            if (bDownloadFail)
+            {
+                File.Delete((string)e.UserState);
+            }
             bBusy = false;
             if (e.Error == null && nCurFile == nTotalFile)
             {
@@ -385,6 +392,11 @@ namespace GetUpdate
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             threadDownload.Abort();
+            if (wsStream != null)
+            {
+                wsStream.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(wsStream_DownloadProgressChanged);
+                wsStream.CancelAsync();
+            }
         }
 
         private void toolStripButton1_Click_1(object sender, EventArgs e)

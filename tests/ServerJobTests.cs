@@ -60,6 +60,33 @@ namespace GetUpdate.Tests
         }
 
         [Fact]
+        public void ClosingTheWindowDuringADownloadCancelsItAndKeepsNoPartOfTheFile()
+        {
+            string big = Path.Combine(ServerData, "effects/1004/Big.cef");
+            Directory.CreateDirectory(Path.GetDirectoryName(big));
+            using (FileStream stream = File.Create(big)) stream.SetLength(200000000);
+            string file = Path.Combine(Effects, "1004/Big.cef");
+            MainForm form = new MainForm();
+            form.Show();
+            UI.Get<WebBrowser>(form, "webBrowser1").Stop();
+            try
+            {
+                Queue<string> queue = UI.Get<Queue<string>>(form, "effIdList");
+                lock (queue) queue.Enqueue("1004");
+                Assert.True(UI.WaitFor(() => File.Exists(file) && new FileInfo(file).Length > 0));
+                UI.Close(form);
+                // The cancelled download's file goes; one that ended before the window closed is whole.
+                Assert.True(UI.WaitFor(() => !File.Exists(file) || new FileInfo(file).Length == 200000000));
+                UI.WaitFor(() => false, 2); // a handler still running on the closed window would end the run here
+            }
+            finally
+            {
+                Directory.Delete(Path.GetDirectoryName(big), true);
+                if (Directory.Exists(Effects)) Directory.Delete(Effects, true);
+            }
+        }
+
+        [Fact]
         public void LicenceServerRefusesAndNoLicenceIsStored()
         {
             string state = UI.NewStateDir();
