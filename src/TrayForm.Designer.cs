@@ -4,9 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Timers;
-using GetUpdate;
-using System.ServiceProcess;
-using System.Configuration.Install;
 
 namespace GetUpdate
 {

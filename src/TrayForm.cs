@@ -4,11 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Timers;
 using System.Runtime.InteropServices;
-using GetUpdate;
-using System.ServiceProcess;
-using System.Configuration.Install;
 using System.Diagnostics;
-using GetUpdate;
 
 namespace GetUpdate
 {
