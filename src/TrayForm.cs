@@ -82,7 +82,7 @@ namespace GetUpdate
                 strURL = "http://news.vendor-a.example/Scroll-TOP-NEWS.aspx";
             }
 
-            webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_adsuccess);    
+            webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_NewsLoaded);    
             webBrowser1.Navigate(strURL);
 
             addVirtualWebcamToolStripMenuItem.Checked = bVirtualCamOrNot;
@@ -152,7 +152,7 @@ namespace GetUpdate
             return -1;
         }
 
-        private void webBrowser1_adsuccess(object sender, WebBrowserDocumentCompletedEventArgs e)
+        private void webBrowser1_NewsLoaded(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             int nTimeOut, scrX, scrY, scrW, scrH;
             Rectangle rcWorkArea = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
@@ -164,8 +164,8 @@ namespace GetUpdate
                 return;
             }
 
-            // Below 1 nothing is shown. From 1 to 9 a FormPrompt is shown instead of the strip.
-            // From 10 up the strip is shown and closes itself after that many seconds.
+            // Below 1 nothing is shown. From 1 to 9 a GetFreeLicense form is shown instead of the
+            // strip. From 10 up the strip is shown and closes itself after that many seconds.
             nTimeOut = GetEleValue("ShowNews");
             if (nTimeOut < 1)
             {
@@ -206,7 +206,7 @@ namespace GetUpdate
 
         private void timerAutoClose_Tick(Object source, ElapsedEventArgs e)
         {
-            ControlLble();
+            HideNewsStrip();
         }
 
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
@@ -215,7 +215,7 @@ namespace GetUpdate
             Application.Exit();
         }
     
-        private void webBrowser1_adsuccess222(object sender, WebBrowserDocumentCompletedEventArgs e)
+        private void webBrowser1_NewsReloaded(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             int nTimeOut, scrX, scrY,scrW,scrH;
             Rectangle rcWorkArea = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
@@ -225,8 +225,8 @@ namespace GetUpdate
             }
 
             nTimeOut = GetEleValue("ShowNews");
-            // Unlike webBrowser1_adsuccess, this never shows FormPrompt and starts no auto-close
-            // timer, so the strip stays until the close button is pressed.
+            // Unlike webBrowser1_NewsLoaded, this never shows GetFreeLicense and starts no
+            // auto-close timer, so the strip stays until the close button is pressed.
             if (nTimeOut < 10)
             {
                 return;
@@ -254,7 +254,7 @@ namespace GetUpdate
                 nTimeOut = GetEleValue("ShowNews");
                 // After the strip is closed the browser holds about:blank, so "ShowNews" is not
                 // found and this branch reloads the page. The strip is then shown from
-                // webBrowser1_adsuccess222 once loading completes.
+                // webBrowser1_NewsReloaded once loading completes.
                 if (nTimeOut == (-1))
                 {
                     string strURL = "";
@@ -266,9 +266,9 @@ namespace GetUpdate
                     {
                         strURL = "http://news.vendor-a.example/Scroll-TOP-NEWS.aspx";
                     }
-                    webBrowser1.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(webBrowser1_adsuccess);
-                    webBrowser1.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(webBrowser1_adsuccess222);
-                    webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_adsuccess222);
+                    webBrowser1.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(webBrowser1_NewsLoaded);
+                    webBrowser1.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(webBrowser1_NewsReloaded);
+                    webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_NewsReloaded);
                     webBrowser1.Navigate(strURL);
                     return;
                 }
@@ -348,18 +348,16 @@ namespace GetUpdate
             
         }
 
-        public delegate void ControlLbleFunc();
+        public delegate void HideNewsStripFunc();
 
-        private void ControlLble()
+        private void HideNewsStrip()
         {
             // System.Timers.Timer raises Elapsed on a thread-pool thread, not the UI thread.
             // Touching the form or the WebBrowser from there is not allowed, so the call is
             // marshalled back through Invoke.
             if (this.InvokeRequired)
             {
-                ControlLbleFunc CLbleF = new ControlLbleFunc(this.ControlLbleT);
-                object[] args = { };
-                this.Invoke(CLbleF, args);
+                this.Invoke(new HideNewsStripFunc(this.HideNewsStripT));
                 return;
             }
 
@@ -369,9 +367,9 @@ namespace GetUpdate
         }
 
         /// <summary>
-        /// This is the UI-thread half of ControlLble and does the same hide, stop and blank steps.
+        /// This is the UI-thread half of HideNewsStrip and does the same hide, stop and blank steps.
         /// </summary>
-        private void ControlLbleT()
+        private void HideNewsStripT()
         {
             this.Visible = false;
             webBrowser1.Stop();
