@@ -29,7 +29,7 @@ namespace GetUpdate
         private ToolStripButton toolStripButton2;
         private bool bBusy;
         private bool bDownloadFail;
-        private WebClient wsStream;
+        private WebClient webClient;
         private int nTotalFile;
         private int nCurFile;
 
@@ -128,7 +128,7 @@ namespace GetUpdate
         {
             strDestEffPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\GarsaNo\\WebCam\\Effects\\";
 
-            webBrowser1.DocumentCompleted += webBrowser1_adsuccess;
+            webBrowser1.DocumentCompleted += webBrowser1_DocumentCompleted;
 
             if (Program.strlcID == "0804")
             {
@@ -147,7 +147,7 @@ namespace GetUpdate
             threadDownload.Start();
         }
 
-        private void webBrowser1_adsuccess(object sender, WebBrowserDocumentCompletedEventArgs e)
+        private void webBrowser1_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             var wbHtml = webBrowser1.Document;
 
@@ -156,7 +156,7 @@ namespace GetUpdate
             {
                 bLoadSucces1 = true;
                 toolStripLabel1.Text = LangLocalize.Str2Local("DbClickToDownLoad");
-                effectTableEle.DoubleClick += webElecLicked;
+                effectTableEle.DoubleClick += effectTable_DoubleClick;
             }
 
             if (nRefreshCount < 2)
@@ -166,11 +166,8 @@ namespace GetUpdate
             }
         }
 
-        private void webElecLicked(object sender, HtmlElementEventArgs eleEvt)
+        private void effectTable_DoubleClick(object sender, HtmlElementEventArgs eleEvt)
         {
-            var ele = sender as HtmlElement;
-            var strID = ele.Id;
-
             HtmlDocument doc = this.webBrowser1.Document;
             HtmlElement itemElement = doc.GetElementFromPoint(eleEvt.MousePosition);
             if (itemElement.TagName == "IMG" && itemElement.Name == "GORFF" && itemElement.Id != "")
@@ -182,7 +179,7 @@ namespace GetUpdate
             }
         }
 
-        public static string CreateGetLicenseRequestXml(string strId)
+        public static string CreateEffectFilesRequestXml(string strId)
         {
             XmlDocument doc = new XmlDocument();
             XmlDeclaration xmldecl = doc.CreateXmlDeclaration("1.0", "UTF-8", null);
@@ -190,11 +187,11 @@ namespace GetUpdate
             XmlElement root = doc.CreateElement("GarsaNo");
             root.SetAttribute("EffID", strId);
             doc.AppendChild(root);
-            return doc.InnerXml.ToString();
+            return doc.InnerXml;
         }
-        public static string GetLicenseXMLRequest(string strId)
+        public static string GetEffectFilesXMLRequest(string strId)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(CreateGetLicenseRequestXml(strId));
+            byte[] bytes = Encoding.UTF8.GetBytes(CreateEffectFilesRequestXml(strId));
             HttpWebRequest httpWebRequest;
             if (Program.strlcID == "0804")
             {
@@ -206,7 +203,7 @@ namespace GetUpdate
             }
             httpWebRequest.Method = "POST";
             httpWebRequest.ContentType = "text/xml";
-            httpWebRequest.ContentLength = (long)bytes.Length;
+            httpWebRequest.ContentLength = bytes.Length;
             httpWebRequest.Timeout = 30000;
             string result = "";
             try
@@ -248,11 +245,11 @@ namespace GetUpdate
                     strId = effIdList.Dequeue();
                 }
                 ControlLble(0, 100, 2, LangLocalize.Str2Local("StartDownLoad"));
-                string xmlLiscense = GetLicenseXMLRequest(strId);
+                string xmlEffectFiles = GetEffectFilesXMLRequest(strId);
                 try
                 {
                     XmlDocument docXml = new XmlDocument();
-                    docXml.LoadXml(xmlLiscense);
+                    docXml.LoadXml(xmlEffectFiles);
                     XmlElement ele = docXml.DocumentElement;
                     var fileNodes = ele.GetElementsByTagName("FFFile");
                     nTotalFile = fileNodes.Count;
@@ -263,9 +260,9 @@ namespace GetUpdate
                     }
 
                     nCurFile = 0;
-                    wsStream = new WebClient();
-                    wsStream.DownloadProgressChanged += new DownloadProgressChangedEventHandler(wsStream_DownloadProgressChanged);
-                    wsStream.DownloadFileCompleted += new AsyncCompletedEventHandler(wsStream_DownloadFileCompleted);
+                    webClient = new WebClient();
+                    webClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(webClient_DownloadProgressChanged);
+                    webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(webClient_DownloadFileCompleted);
 
                     foreach (XmlElement fileXmlEle in fileNodes)
                     {
@@ -276,7 +273,7 @@ namespace GetUpdate
                         nCurFile++;
 
                         bBusy = true;
-                        wsStream.DownloadFileAsync(new Uri(sourceFilePath), strPath, strPath);
+                        webClient.DownloadFileAsync(new Uri(sourceFilePath), strPath, strPath);
                         while (bBusy)
                         {
                             Thread.Sleep(30);
@@ -287,7 +284,7 @@ namespace GetUpdate
                             break;
                         }
                     }
-                    wsStream.Dispose();
+                    webClient.Dispose();
 
                     
                 }
@@ -313,7 +310,7 @@ namespace GetUpdate
             return fullPath;
         }
 
-        private void wsStream_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        private void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             bDownloadFail = (e.Error != null);
             if (bDownloadFail)
@@ -327,7 +324,7 @@ namespace GetUpdate
             }
         }
 
-        private void wsStream_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        private void webClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             ControlLble(0, 100, (100 * (nCurFile - 1) / nTotalFile + e.ProgressPercentage / nTotalFile), LangLocalize.Str2Local("DownLoading"));
         }
@@ -372,9 +369,9 @@ namespace GetUpdate
             Close();
         }
 
-        public static void CreateFilePath(string pathFileFile)
+        public static void CreateFilePath(string pathFile)
         {
-            string pathFolder = Directory.GetParent(pathFileFile).FullName;
+            string pathFolder = Directory.GetParent(pathFile).FullName;
             CreateFolderPath(pathFolder);
         }
         public static void CreateFolderPath(string pathFolder)
@@ -392,10 +389,10 @@ namespace GetUpdate
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             threadDownload.Abort();
-            if (wsStream != null)
+            if (webClient != null)
             {
-                wsStream.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(wsStream_DownloadProgressChanged);
-                wsStream.CancelAsync();
+                webClient.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(webClient_DownloadProgressChanged);
+                webClient.CancelAsync();
             }
         }
 
