@@ -13,7 +13,7 @@ namespace GetUpdate
 	{
 		[DllImport("GarsanoMLL.dll")]
 		public static extern int __ffY11d(string strModuleFile);
-		private IContainer components = (IContainer)null;
+		private IContainer components = null;
 		private ToolStrip toolStrip1;
 		private ToolStripLabel Copyright;
 		private ToolStrip toolStrip2;
@@ -63,7 +63,7 @@ namespace GetUpdate
             this.Copyright.Name = "Copyright";
             this.Copyright.Size = new global::System.Drawing.Size(250, 42);
             this.Copyright.Text = "Copyright (C) ExampleSoft,Inc. 2011";
-            this.Copyright.Click += new global::System.EventHandler(this.toolStripLabel1_Click);
+            this.Copyright.Click += new global::System.EventHandler(this.Copyright_Click);
             this.toolStripButtonReg.DisplayStyle = global::System.Windows.Forms.ToolStripItemDisplayStyle.Text;
             this.toolStripButtonReg.ForeColor = global::System.Drawing.Color.Gold;
             this.toolStripButtonReg.Image = (global::System.Drawing.Image)resources.GetObject("toolStripButtonReg.Image");
@@ -147,7 +147,7 @@ namespace GetUpdate
 		{
 			this.InitializeComponent();
 		}
-		private void toolStripLabel1_Click(object sender, EventArgs e)
+		private void Copyright_Click(object sender, EventArgs e)
 		{
 			Close();
 		}
@@ -162,12 +162,10 @@ namespace GetUpdate
 		private void AboutmeForm_Load(object sender, EventArgs e)
 		{
 			XmlDocument xmlDoc = new XmlDocument();
-			string text = Application.StartupPath + "\\LorreRel.xml";
-			xmlDoc.Load(text);
-			XmlElement documentElement = xmlDoc.DocumentElement;
-			string attribute = documentElement.GetAttribute("Version");
+			xmlDoc.Load(Application.StartupPath + "\\LorreRel.xml");
+			string strVersion = xmlDoc.DocumentElement.GetAttribute("Version");
 			toolStripLabel1.Text = LangLocalize.Str2Local("GarsaNoWebcam");
-			toolStripLabel1.Text += attribute;
+			toolStripLabel1.Text += strVersion;
 			if (Program.registeredVer)
 			{
 				toolStripLabel1.Text += LangLocalize.Str2Local("Registerd");
@@ -178,16 +176,16 @@ namespace GetUpdate
 			}
 			pictureBox1.ImageLocation = Application.StartupPath + "\\LogoError.jpg";
 			webBrowser1.Visible = false;
-			string urlFormat = "";
+			string strURL = "";
 			if (Program.strlcID == "0804")
 			{
-				urlFormat = "http://www.webcam-cn.example/aboutEvveRix.asp";
+				strURL = "http://www.webcam-cn.example/aboutEvveRix.asp";
 			}
 			else
 			{
-				urlFormat = "http://www.webcam-vendor.example/aboutEvveRix.asp";
+				strURL = "http://www.webcam-vendor.example/aboutEvveRix.asp";
 			}
-			webBrowser1.Navigate(urlFormat);
+			webBrowser1.Navigate(strURL);
 			webBrowser1.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(webBrowser1_DocumentCompleted);
 		}
 		private void button1_Click(object sender, EventArgs e)
@@ -205,12 +203,12 @@ namespace GetUpdate
 			{
 				return -1;
 			}
-			string attribute = htmlElement.GetAttribute("value");
-			if (attribute == null || attribute == "")
+			string strValue = htmlElement.GetAttribute("value");
+			if (strValue == null || strValue == "")
 			{
 				return -1;
 			}
-			return int.Parse(attribute);
+			return int.Parse(strValue);
 		}
 		private void webBrowser1_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
 		{
@@ -220,12 +218,12 @@ namespace GetUpdate
 				HtmlElement htmlElement = webBrowser1.Document.GetElementById("ExitElement");
 				if (htmlElement != null)
 				{
-					htmlElement.Click += new HtmlElementEventHandler(webElecLicked);
+					htmlElement.Click += new HtmlElementEventHandler(ExitElement_Click);
 				}
 				webBrowser1.Visible = true;
 			}
 		}
-		private void webElecLicked(object sender, HtmlElementEventArgs eleEvt)
+		private void ExitElement_Click(object sender, HtmlElementEventArgs eleEvt)
 		{
 			Close();
 		}
