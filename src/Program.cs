@@ -115,7 +115,7 @@ namespace GetUpdate
             xmlDoc.Save(strPath);
         }
 
-        public static void RunAddDevice2()
+        public static void RunAddDevice()
         {
             RunDeviceInstaller("-i");
         }

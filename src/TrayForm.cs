@@ -461,7 +461,7 @@ namespace GetUpdate
             }
             else
             {
-                Program.RunAddDevice2();
+                Program.RunAddDevice();
             }
 
             // The check mark is re-read from the device state so that it follows the real result
