@@ -2,7 +2,7 @@
 // WebBrowser. It fetches a page over HTTP (through http_proxy), keeps its elements and attributes as
 // a tree and raises LoadFinished on the UI thread after Navigate has returned. It draws nothing and
 // has no layout, so GetElement(x, y) answers the element of the latest pointer event. Members that
-// no job of the program reaches throw NotSupportedException.
+// nothing in the program reaches throw NotSupportedException.
 using System;
 using System.Net;
 using System.Text;

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace GetUpdate.Tests
 {
-    /// <summary>Jobs that reach the vendor-server stand-in that run-tests.sh starts.</summary>
-    public class ServerJobTests
+    /// <summary>Tests that reach the vendor-server stand-in that run-tests.sh starts.</summary>
+    public class ServerTests
     {
         static readonly string Effects = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "GarsaNo/WebCam/Effects");
         internal static readonly string ServerData = Environment.GetEnvironmentVariable("VENDOR_DATA");

@@ -7,12 +7,12 @@ using Xunit;
 
 namespace GetUpdate.Tests
 {
-    /// <summary>Jobs whose pages come through the stand-in browser engine from the vendor-server stand-in.</summary>
-    public class BrowserJobTests
+    /// <summary>Tests of the windows whose pages come through the stand-in browser engine from the vendor-server stand-in.</summary>
+    public class BrowserTests
     {
         static void SetShowNews(string value)
         {
-            File.WriteAllText(Path.Combine(ServerJobTests.ServerData, "ShowNews.txt"), value);
+            File.WriteAllText(Path.Combine(ServerTests.ServerData, "ShowNews.txt"), value);
         }
 
         static TrayForm StartTray()
@@ -101,7 +101,7 @@ namespace GetUpdate.Tests
                 Assert.True(UI.WaitFor(() => loads == 3)); // the page, then the two reloads the window asks for
                 Assert.Equal(LangLocalize.Str2Local("DbClickToDownLoad"), UI.Get<ToolStripLabel>(form, "toolStripLabel1").Text);
                 Assert.Contains(LangLocalize.Str2Local("DbClickToDownLoad"), UI.Download(form, () => browser.Document.GetElementById("1001").RaiseEvent("ondblclick")));
-                Assert.Equal(File.ReadAllBytes(Path.Combine(ServerJobTests.ServerData, "effects/1001/Sepia.cef")), File.ReadAllBytes(file));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(ServerTests.ServerData, "effects/1001/Sepia.cef")), File.ReadAllBytes(file));
             }
             finally
             {
