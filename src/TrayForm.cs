@@ -138,13 +138,12 @@ namespace GetUpdate
                     return -1;
                 }
 
-                string sf = he.GetAttribute("value");
-                if ((sf == null) || (sf == ""))
+                string strValue = he.GetAttribute("value");
+                if ((strValue == null) || (strValue == ""))
                 {
                     return -1;
                 }
-                int nf = int.Parse(sf);                
-                return nf;
+                return int.Parse(strValue);
             }
             catch (Exception)
             {
